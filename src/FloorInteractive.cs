@@ -104,6 +104,11 @@ public class FloorInteractive : MonoBehaviour
         // column 2, row y gives index floorWidth*y+2.
         int x = Mathf.Abs((int)(mousePosition.x / cellWidth));
         int y = Mathf.Abs((int)(mousePosition.y / cellHeight));
+        // A column past the right edge would wrap into the next row, so it is sent past the array.
+        if (x >= floorWidth)
+        {
+            return cellPosition.Length;
+        }
         return floorWidth * y + x;
     }
 

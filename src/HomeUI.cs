@@ -30,7 +30,7 @@ public class HomeUI : MonoBehaviour {
         }
 
         if (Application.systemLanguage == SystemLanguage.ChineseSimplified) {
-            questionText.text = "Do you want to exit game ?";
+            questionText.text = "你要退出游戏吗 ?";
         }
         if (Application.systemLanguage == SystemLanguage.Vietnamese) {
             questionText.text = "Bạn có muốn thoát trò chơi ?";
