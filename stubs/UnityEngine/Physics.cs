@@ -58,7 +58,6 @@ namespace UnityEngine
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             if (ignore) ignored.Add((System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2)));
-            else ignored.Remove((System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2)));
         }
 
         static List<Collider2D> Colliders(int mask) => Engine.Live<Collider2D>().Where(c => (mask & 1 << c.gameObject.layer) != 0).ToList();
