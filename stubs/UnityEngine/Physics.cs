@@ -105,13 +105,14 @@ namespace UnityEngine
         {
             foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>()) body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             List<Collider2D> all = Colliders(~0).OrderBy(c => c.id).ToList();
+            bool[] hasBody = all.Select(c => c.GetComponent<Rigidbody2D>() != null).ToArray();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
                     int la = a.gameObject.layer, lb = b.gameObject.layer;
-                    if ((a.GetComponent<Rigidbody2D>() != null || b.GetComponent<Rigidbody2D>() != null) && !ignored.Contains((System.Math.Min(la, lb), System.Math.Max(la, lb))) && Overlap(a, b)) now.Add((a, b));
+                    if ((hasBody[i] || hasBody[j]) && !ignored.Contains((System.Math.Min(la, lb), System.Math.Max(la, lb))) && Overlap(a, b)) now.Add((a, b));
                 }
             HashSet<(Collider2D, Collider2D)> old = contacts;
             contacts = now;
