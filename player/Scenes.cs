@@ -145,7 +145,7 @@ static class Scenes
             "healthManager", health, "flameThroweSoundEffect", Clip("flame"));
 
         GameObject melee = Make("Zombie", active: false, tag: "Zombie", layer: "Zombie");
-        Add<MeleeZombie>(melee, "damage", 1, "attackRange", 0.5f, "movementSpeed", 0.5f, "plantLayer", (LayerMask)LayerMask.GetMask("Plant"), "ignoreLayer", (LayerMask)LayerMask.NameToLayer("Ignore Raycast"),
+        Add<MeleeZombie>(melee, "damage", 1, "attackRange", 0.5f, "movementSpeed", 0.5f, "plantLayer", (LayerMask)LayerMask.GetMask("Plant"), "ignoreLayer", (LayerMask)LayerMask.GetMask("Ignore Raycast"),
             "animator", Clips(melee, "Attack", 1f, "LauchAttack", "Dead", 0.5f, "AutoDestroy"), "rigidBody2D", Add<Rigidbody2D>(melee), "zombieHitBox", Box(melee, 0.6f, 0.6f),
             "raycastOrigin", Make("Mouth", -0.3f, 0, melee).transform, "healthManager", Add<HealthManager>(melee, "maxHealth", 3), "attackSoundEffect", Clip("bite"));
 

@@ -22,7 +22,7 @@ public class BombCart : MonoBehaviour
     }
 
     /// <summary>
-    /// Once started the cart keeps moving right until it hits "Finish"; isRun is never reset here.
+    /// Once started the cart keeps moving right until it hits "Finish".
     /// </summary>
     private IEnumerator Run()
     {
@@ -62,7 +62,8 @@ public class BombCart : MonoBehaviour
 
         if(collider.tag == "Finish")
         {
-            // Reaching the end despawns the cart; isRun stays true on the pooled object.
+            // Reaching the end stops the run and despawns the cart, so a respawned cart can run again.
+            isRun = false;
             SmartPool.Despawn(this.gameObject);
         }
     }

@@ -45,7 +45,7 @@ public class MeleeZombie : MonoBehaviour {
 
     private void OnEnable(){
         isAttack = false;
-        gameObject.layer = ignoreLayer;
+        gameObject.layer = (int)Mathf.Log(ignoreLayer.value, 2);
         zombieHitBox.enabled = true;
     }
 

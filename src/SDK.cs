@@ -146,8 +146,10 @@ public class SDK : MonoBehaviour
         GetSdk();
         try
         {
-            // Listeners pile up until a callback arrives; a second request before the callback
-            // fires both sets later.
+            // A new request drops the handlers of one whose callback has not arrived, so a callback
+            // runs one set.
+            GetReward.RemoveAllListeners();
+            NoReward.RemoveAllListeners();
             GetReward.AddListener(RewardAction);
             NoReward.AddListener(NoRewardAction);
         }

@@ -20,6 +20,7 @@ public class GameTests
         Environment.SetEnvironmentVariable("PLAYER_PREFS", Path.GetTempFileName());
         Application.systemLanguage = SystemLanguage.English;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Application.platform = RuntimePlatform.Android;
         Console.SetOut(output);
         Game.Begin();
     }
@@ -222,18 +223,26 @@ public class GameTests
     public void BombCartRunsDownItsLaneKillsTheZombieAndGoesAtFinish()
     {
         Started();
-        Assert.Contains("sound bomb cart", Play("wait 38"));
+        Assert.Contains("sound bomb cart", Play("wait 35"));
         Assert.False(Active("BombCart 3"));
         Assert.True(Active("BombCart 2"));
         Assert.Empty(Live("Zombie"));
         Assert.Equal(1 / 3f, Progress);
+
+        GameObject cart = Engine.objects.Single(g => g.name == "BombCart 3");
+        cart.transform.position = new Vector3(-0.5f, 3.5f, 0);
+        cart.SetActive(true);
+        SmartPool.Spawn(Engine.objects.Single(g => g.name == "Zombie"), new Vector3(-0.2f, 3.5f, 0), Quaternion.identity);
+        Assert.Contains("sound bomb cart", Play("wait 0.1"));
     }
 
     [Fact]
     public void AMeleeZombieEatsThePlantInItsLaneOnlyAndTheCellIsFreed()
     {
         Started();
-        List<string> shown = Play("press Slot 0", "tap 6.5 3.5", "press Slot 4", "tap 5.5 2.5", "wait 24");
+        Play("press Slot 0", "tap 6.5 3.5", "press Slot 4", "tap 5.5 2.5", "wait 11");
+        Assert.Equal(LayerMask.NameToLayer("Ignore Raycast"), Live("Zombie").Single().layer);
+        List<string> shown = Play("wait 13");
         Assert.Equal(3, shown.Count(l => l == "sound bite"));
         Assert.Equal(2.5f, Live("Sun Plant").Single().transform.position.y);
         Play("press Slot 0", "tap 6.5 3.5");
@@ -308,6 +317,12 @@ public class GameTests
         SDK.GetInstence().ADCallBackCS("1");
         SDK.GetInstence().ADCallBackCS("0");
         Assert.Equal("none reward ", got);
+
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        SDK.GetInstence().ShowADVideo(() => got += "first ", () => got += "first ");
+        SDK.GetInstence().ShowADVideo(() => got += "second ", () => got += "second ");
+        SDK.GetInstence().ADCallBackCS("1");
+        Assert.Equal("none reward second ", got);
     }
 
     [Fact]

@@ -54,6 +54,7 @@ namespace UnityEngine
         public static float Sin(float f) => (float)System.Math.Sin(f);
         public static float Cos(float f) => (float)System.Math.Cos(f);
         public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
+        public static float Log(float f, float p) => (float)System.Math.Log(f, p);
     }
 
     // One fixed seed, so a run repeats.

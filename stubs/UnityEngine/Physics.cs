@@ -36,7 +36,7 @@ namespace UnityEngine
     {
         // The project's layers after Unity's built-in ones.
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Floor", "Plant", "Zombie", "Zombie Fly" };
-        int value;
+        public int value;
 
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
