@@ -45,20 +45,19 @@ public class CurveProjectile : MonoBehaviour
         // Closer targets get a steeper angle: at distance 0 the angle is 89.9, at the full attack
         // range it is defaultAngle.
         float originalAngle = defaultAngle + ((89.9f - defaultAngle) * (1.0f - distance / attackRange));
-        // Range formula d = v² sin(2θ)/g solved for v², so velocity here holds a squared speed;
-        // the square root is taken below.
-        float velocity = distance / (Mathf.Sin(2 * originalAngle * Mathf.Deg2Rad) / gravity);
-        float velocityX = Mathf.Sqrt(velocity) * Mathf.Cos(originalAngle * Mathf.Deg2Rad);
-        float velocityY = Mathf.Sqrt(velocity) * Mathf.Sin(originalAngle * Mathf.Deg2Rad);
+        // Range formula d = v² sin(2θ)/g solved for v²; the square root is taken below.
+        float velocitySquared = distance / (Mathf.Sin(2 * originalAngle * Mathf.Deg2Rad) / gravity);
+        float velocityX = Mathf.Sqrt(velocitySquared) * Mathf.Cos(originalAngle * Mathf.Deg2Rad);
+        float velocityY = Mathf.Sqrt(velocitySquared) * Mathf.Sin(originalAngle * Mathf.Deg2Rad);
         // Horizontal speed is constant, so flight time is distance over velocityX.
         float time = distance / velocityX;
-        float timeLeft = 0.0f;
+        float timeElapsed = 0.0f;
 
-        while (timeLeft < time + 0.1f)
+        while (timeElapsed < time + 0.1f)
         {
-            transform.Translate(velocityX * Time.deltaTime, (velocityY - (gravity * timeLeft)) * Time.deltaTime, 0);
+            transform.Translate(velocityX * Time.deltaTime, (velocityY - (gravity * timeElapsed)) * Time.deltaTime, 0);
 
-            timeLeft += Time.deltaTime;
+            timeElapsed += Time.deltaTime;
 
             yield return null;
         }
