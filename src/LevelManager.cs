@@ -241,9 +241,9 @@ public class LevelManager : MonoBehaviour {
             GameUI.instance.UpdateSunText(currentSun);
             UpdatePlantButtonStatus();
 
-            GameObject temp = SmartPool.Spawn(plantStorageList.plant[plantSelectList[currentPlantSelect]].prefab, position, Quaternion.identity);
-            temp.GetComponent<SpriteRenderer>().sortingOrder = layer;
-            planted.Add(layer, temp);
+            GameObject plant = SmartPool.Spawn(plantStorageList.plant[plantSelectList[currentPlantSelect]].prefab, position, Quaternion.identity);
+            plant.GetComponent<SpriteRenderer>().sortingOrder = layer;
+            planted.Add(layer, plant);
 
             AudioManager.instance.PlaySound(createPlantSoundEffect);
 

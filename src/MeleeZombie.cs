@@ -67,10 +67,10 @@ public class MeleeZombie : MonoBehaviour {
         RaycastHit2D hit = Physics2D.Raycast(raycastOrigin.position, Vector2.left, attackRange, plantLayer);
         Debug.DrawRay(raycastOrigin.position, Vector2.left * attackRange, Color.red);
         if (hit.collider != null) {
-            HealthManager temp = hit.collider.gameObject.GetComponent<HealthManager>();
-            if (temp != null) {
+            HealthManager plantHealth = hit.collider.gameObject.GetComponent<HealthManager>();
+            if (plantHealth != null) {
                 AudioManager.instance.PlaySound(attackSoundEffect);
-                temp.TakeDamage(damage);
+                plantHealth.TakeDamage(damage);
             }
         }
         else {

@@ -64,8 +64,8 @@ public class ThrowerPlant : MonoBehaviour
 
         if (zombie != null)
         {
-            GameObject temp = SmartPool.Spawn(projectile, spawnPosition.position, Quaternion.identity);
-            temp.GetComponent<CurveProjectile>().Initialize(zombie.transform, attackRange);
+            GameObject shot = SmartPool.Spawn(projectile, spawnPosition.position, Quaternion.identity);
+            shot.GetComponent<CurveProjectile>().Initialize(zombie.transform, attackRange);
         }
 
         isAttack = false;
